@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class MenuRandomizer : MonoBehaviour {
+
+	private float timer = 0.0f;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Timer
+		timer += Time.deltaTime;
+
+		// 1/20 of a second
+		if (timer > 0.05f) {
+						//Select a random child
+						int randomIndex = Random.Range (0, transform.childCount);
+
+			// child
+						Transform child = transform.GetChild (randomIndex);
+			//script
+						Tile script = child.GetComponent<Tile>();
+						
+						int UOD = Random.Range (0, 50);
+						if (UOD <= 25) {
+								script.MoveUp ();
+						} else {
+								script.MoveDown ();
+						}
+
+						script = null;
+
+						timer = 0.0f;
+				}
+	}
+}
