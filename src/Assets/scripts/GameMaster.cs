@@ -474,7 +474,7 @@ public class GameMaster : MonoBehaviour {
 		// Get Directory Root project
 		string myRootPath = Directory.GetCurrentDirectory ();
 		// Get Files from directory Levels in Asset
-		string[] ArrayLevels = Directory.GetFiles (myRootPath + "\\Assets\\Levels", "*.tmx");
+		string[] ArrayLevels = Directory.GetFiles (myRootPath + "/Assets/Levels", "*.tmx");
 
 		List<String> levelsArchives = new List<string> ();
 
