@@ -69,6 +69,9 @@ public class Door : MonoBehaviour {
 			
 		}
 		else{
+
+			if(doorOpen)
+				reproduction = true;
 			
 			doorOpen = false;
 		}

@@ -272,6 +272,14 @@ public class GameMaster : MonoBehaviour {
 				//Door
 				if(scripDoor.position.x == _x && scripDoor.position.z== _z){
 
+					// which player stands on a door
+					if(script_1.pos_x == _x && script_1.pos_z == _z){
+						DoorCountVictory.player1Estan = true;
+					}
+					if(script_2.pos_x == _x && script_2.pos_z == _z){
+						DoorCountVictory.player2Estan = true;
+					}
+
 					// check door is permit 
 					if(DoorCountVictory.CountTotalPitos == DoorCountVictory.countVictory1){
 						if(DoorCountVictory.player1){
