@@ -61,6 +61,10 @@ public class GameTests {
 		return GameObject.FindGameObjectWithTag("player_" + number).GetComponent<Player>();
 	}
 
+	static string Colour(int player) {
+		return Player(player).gameObject.GetComponentInChildren<Renderer>().material.name;
+	}
+
 	[Fact]
 	public void LoadXMLLevelReadsHeightsHolesAndObjects() {
 		GameMaster gm = new GameMaster();
@@ -81,10 +85,36 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void MenuTilesRiseAndTheStartButtonLoadsTheGame() {
+		Host.Load("Menu");
+		Host.Run(1);
+		Assert.Contains(All<Tile>(), t => t.position.y > 0);
+
+		Play(new[] { "1,1" }, "player1 0 0", "player2 1 0");
+
+		Assert.Equal("Game", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void LoadLevelArchiveListsEachLevelAtMostOnce() {
+		string root = Path.Combine(Path.GetTempPath(), "youtopia-archive");
+		for (int i = 0; i < 3; i++)
+			File.Move(WriteLevel(Path.Combine(root, "Assets", "Levels"), new[] { "1" }), Path.Combine(root, "Assets", "Levels", i + ".tmx"), true);
+		Directory.SetCurrentDirectory(root);
+
+		for (int run = 0; run < 20; run++) {
+			GameMaster gm = new GameMaster();
+			gm.LoadLevelArchive();
+			Assert.NotEmpty(gm.ListRandomLevel);
+			Assert.Equal(gm.ListRandomLevel.Count, new HashSet<string>(gm.ListRandomLevel).Count);
+			Assert.All(gm.ListRandomLevel, level => Assert.EndsWith(".tmx", level));
+		}
+	}
+
+	[Fact]
 	public void GameSceneBuildsTheLevelAndPlaysTheMusic() {
 		Play(new[] { "1,2,1,", "0,3,1" }, "player1 0 0", "player2 2 0", "pito1 1 1", "pito2 2 1");
 
-		Assert.Equal("Game", Application.loadedLevelName);
 		List<Tile> tiles = All<Tile>();
 		Assert.Equal(5, tiles.Count);
 		Tile high = tiles.Find(t => t.position.x == 1 && t.position.z == 1);
@@ -98,5 +128,163 @@ public class GameTests {
 		Assert.Equal(2, Player(2).pos_x);
 		Assert.Equal(2, DoorCountVictory.CountTotalPitos);
 		Assert.Contains("sound: music", output.ToString());
+	}
+
+	[Fact]
+	public void PlayersWalkOnKeysAndJoystick() {
+		Play(new[] { "1,1,1,", "1,1,1" }, "player1 0 0", "player2 2 0");
+
+		Host.Command("w");
+		Host.Command("d");
+		Host.Command("w");
+		Host.Command("j");
+		Host.Command("i");
+
+		Assert.Equal(1, Player(1).pos_x);
+		Assert.Equal(1, Player(1).pos_z);
+		Assert.Equal(new Vector3(1, 0.3f, 1), Player(1).transform.position);
+		Assert.Equal(90f, Player(1).transform.eulerAngles.y);
+		Assert.Equal(1, Player(2).pos_x);
+		Assert.Equal(0, Player(2).pos_z);
+	}
+
+	[Fact]
+	public void NoStepIntoAHoleOrAcrossTwoHeights() {
+		Play(new[] { "1,3,", "0,1" }, "player1 0 0", "player2 1 1");
+
+		Host.Command("w");
+		Host.Command("d");
+		Host.Command("w");
+
+		Assert.Equal(0, Player(1).pos_x);
+		Assert.Equal(0, Player(1).pos_z);
+	}
+
+	[Fact]
+	public void Player1RaisesAndPlayer2LowersTheTileAheadUntilItGoesBack() {
+		Play(new[] { "1,1,2,", "1,1,2" }, "player1 0 0", "player2 2 0");
+
+		Host.Command("d");
+		Host.Command("e");
+		Host.Command("o");
+
+		Tile raised = All<Tile>().Find(t => t.position.x == 1 && t.position.z == 0);
+		Tile lowered = All<Tile>().Find(t => t.position.x == 2 && t.position.z == 1);
+		Assert.Equal(1, raised.position.y);
+		Assert.Equal(0.5f, raised.transform.position.y);
+		Assert.Equal(0, lowered.position.y);
+		Host.Command("wait 10");
+		Assert.Equal(0, raised.position.y);
+		Assert.Equal(0f, raised.transform.position.y);
+		Assert.Equal(1, lowered.position.y);
+	}
+
+	[Fact]
+	public void TileActionDoesNothingOnSomethingAheadOrAnotherHeight() {
+		Play(new[] { "1,2,1,", "1,1,1" }, "player1 0 0", "player2 2 0", "pito1 0 1");
+
+		Host.Command("e");
+		Host.Command("d");
+		Host.Command("e");
+
+		Assert.Equal(0, All<Tile>().Find(t => t.position.x == 0 && t.position.z == 1).position.y);
+		Assert.Equal(1, All<Tile>().Find(t => t.position.x == 1 && t.position.z == 0).position.y);
+	}
+
+	[Fact]
+	public void SteppingOnACrystalOfTheOtherColourRepaintsItAndCountsIt() {
+		Play(new[] { "1,1,", "1,1" }, "player1 0 0", "player2 1 0", "pito2 0 1");
+		Crystal crystal = All<Crystal>()[0];
+
+		Host.Command("w");
+
+		Assert.False(crystal.pito2);
+		Assert.Equal("red", crystal.renderer.material.name);
+		Assert.Equal(1f, crystal.GetComponent<Light>().color.r);
+		Assert.Contains("sound: SFX_paintB", output.ToString());
+		Assert.Equal(new[] { "Player 1: 1", "Player 2: 0" }, All<UnityEngine.UI.Text>().ConvertAll(t => t.text));
+		Assert.NotEqual(0.5f, crystal.transform.position.y);
+		Assert.NotEqual(0f, crystal.transform.eulerAngles.y);
+	}
+
+	[Fact]
+	public void DoorsOpenWhenAllCrystalsShareAColourAndAnOpenDoorEndsTheLevel() {
+		Play(new[] { "1,1,", "1,1,", "1,1" }, "player1 0 0", "player2 1 0", "pito2 0 1", "door1 0 2", "door2 1 2");
+
+		Host.Command("w");
+
+		Assert.All(All<Door>(), door => Assert.True(door.doorOpen));
+		Assert.Contains("sound: SFX_doorOpen", output.ToString());
+		Host.Command("w");
+		Assert.Equal("both", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void DoorsCloseAgainWhenACrystalIsRepaintedBack() {
+		Play(new[] { "1,1,", "1,1,", "1,1" }, "player1 0 0", "player2 1 1", "pito2 0 1", "pito1 1 2", "door1 0 2");
+
+		Host.Command("w");
+		Assert.True(All<Door>()[0].doorOpen);
+		Host.Command("i");
+
+		Assert.False(All<Door>()[0].doorOpen);
+		Assert.Contains("sound: SFX_doorClose", output.ToString());
+	}
+
+	[Fact]
+	public void OnceTheMatcherMadeTheColoursEqualBothPlayersOnDoorsLoadOnewin() {
+		Play(new[] { "1,1,1,", "1,1,1,", "1,1,1" }, "player1 0 0", "player2 1 0", "pito2 2 0", "colormatcher 0 1", "colormatcher 1 1", "door2 0 2", "door1 1 2");
+
+		Host.Command("w");
+		Host.Command("i");
+		Host.Command("w");
+
+		Assert.Equal("Game", Application.loadedLevelName);
+		Host.Command("i");
+		Assert.Equal("onewin", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void BothPlayersOnSwitchersSwapColours() {
+		Play(new[] { "1,1,", "1,1" }, "player1 0 0", "player2 1 0", "colorswitcher1 0 1", "colorswitcher2 1 1");
+
+		Host.Command("w");
+		Host.Command("i");
+
+		Assert.True(Player(1).Opposite);
+		Assert.False(Player(2).Opposite);
+		Assert.Equal("blue", Colour(1));
+		Assert.Equal("red", Colour(2));
+		Assert.Contains("sound: SFX_switch", output.ToString());
+	}
+
+	[Fact]
+	public void MatcherGivesTheMoversColourThenChangesBothWhenTheyMatch() {
+		Play(new[] { "1,1,", "1,1,", "1,1" }, "player1 0 0", "player2 1 0", "colormatcher 0 1", "colormatcher 1 1");
+
+		Host.Command("w");
+		Host.Command("i");
+
+		Assert.True(DoorCountVictory.playerEquals);
+		Assert.True(Player(1).Opposite);
+		Assert.Equal("blue", Colour(1));
+		Host.Command("w");
+		Host.Command("d");
+		Host.Command("d");
+		Host.Command("w");
+		Assert.False(Player(1).Opposite);
+		Assert.False(Player(2).Opposite);
+		Assert.Equal("red", Colour(1));
+		Assert.Equal("red", Colour(2));
+	}
+
+	[Fact]
+	public void CameraLooksAtThePlayersAndATileInFrontOfOneGoesSeeThrough() {
+		Play(new[] { "1,1,1,", "1,3,1,", "1,1,1" }, "player1 1 2", "player2 0 0");
+
+		Vector3 midpoint = Vector3.Lerp(Player(1).transform.position, Player(2).transform.position, 0.5f);
+		Assert.Equal(midpoint, All<LookatPlayers>()[0].transform.position);
+		foreach (Tile tile in All<Tile>())
+			Assert.Equal(tile.position.x == 1 && tile.position.z == 1 ? 0.5f : 1f, tile.renderer.material.color.a);
 	}
 }
