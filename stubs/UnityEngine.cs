@@ -2,6 +2,7 @@
 // the game's scripts call and what the host (example/) needs to load a scene, run its frames and feed its keys.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 
 namespace UnityEngine {
@@ -333,6 +334,10 @@ namespace UnityEngine {
 	public static class Application {
 		// the scene asked for last; the host loads it
 		public static string loadedLevelName;
+
+		// the folder that Assets/StreamingAssets is copied to as it is: under the game's root, as in the editor,
+		// unless the host sets it, as a built player does to its data folder
+		public static string streamingAssetsPath = Path.Combine(Directory.GetCurrentDirectory(), "Assets", "StreamingAssets");
 
 		public static void LoadLevel(string name) {
 			loadedLevelName = name;

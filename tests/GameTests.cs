@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// One class, so the tests run one at a time: the game's statics and the current directory are shared.
+// One class, so the tests run one at a time: the game's statics are shared.
 public class GameTests {
 
 	StringWriter output = new StringWriter();
@@ -39,13 +39,13 @@ public class GameTests {
 		return path;
 	}
 
-	// Makes a game root holding only this level, loads the game scene there as the start button does, and lets it start.
+	// Makes a StreamingAssets folder holding only this level, loads the game scene as the start button does, and lets it start.
 	static void Play(string[] rows, params string[] objects) {
 		string root = Path.Combine(Path.GetTempPath(), "youtopia-tests");
 		if (Directory.Exists(root))
 			Directory.Delete(root, true);
-		WriteLevel(Path.Combine(root, "Assets", "Levels"), rows, objects);
-		Directory.SetCurrentDirectory(root);
+		WriteLevel(Path.Combine(root, "Levels"), rows, objects);
+		Application.streamingAssetsPath = root;
 		Host.Load("Menu");
 		Host.Command("start");
 	}
@@ -99,7 +99,9 @@ public class GameTests {
 	public void LoadLevelArchiveListsEachLevelAtMostOnce() {
 		string root = Path.Combine(Path.GetTempPath(), "youtopia-archive");
 		for (int i = 0; i < 3; i++)
-			File.Move(WriteLevel(Path.Combine(root, "Assets", "Levels"), new[] { "1" }), Path.Combine(root, "Assets", "Levels", i + ".tmx"), true);
+			File.Move(WriteLevel(Path.Combine(root, "Levels"), new[] { "1" }), Path.Combine(root, "Levels", i + ".tmx"), true);
+		// a built player: its levels are in its StreamingAssets, and the current directory holds no Assets
+		Application.streamingAssetsPath = root;
 		Directory.SetCurrentDirectory(root);
 
 		for (int run = 0; run < 20; run++) {

@@ -479,10 +479,10 @@ public class GameMaster : MonoBehaviour {
 
 
 	public void LoadLevelArchive(){
-		// Get Directory Root project
-		string myRootPath = Directory.GetCurrentDirectory ();
-		// Get Files from directory Levels in Asset
-		string[] ArrayLevels = Directory.GetFiles (myRootPath + "/Assets/Levels", "*.tmx");
+		// Get Directory StreamingAssets, which a built player holds as it is
+		string myRootPath = Application.streamingAssetsPath;
+		// Get Files from directory Levels in StreamingAssets
+		string[] ArrayLevels = Directory.GetFiles (myRootPath + "/Levels", "*.tmx");
 
 		List<String> levelsArchives = new List<string> ();
 
