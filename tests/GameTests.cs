@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// One class, so the tests run one at a time: the game's statics are shared.
+// One class, so the tests run one at a time: the game's statics and the current directory are shared.
 public class GameTests {
 
 	StringWriter output = new StringWriter();
