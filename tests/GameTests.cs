@@ -72,16 +72,16 @@ public class GameTests {
 
 		BigMap map = gm.LoadXMLLevel();
 
-		Assert.Equal(3, map.listMapFramgents.Count);
-		fragmentMap hole = map.listMapFramgents.Find(f => f.Horizontal == 1 && f.vertical == 0);
+		Assert.Equal(3, map.listMapFragments.Count);
+		fragmentMap hole = map.listMapFragments.Find(f => f.Horizontal == 1 && f.vertical == 0);
 		Assert.Null(hole);
-		fragmentMap high = map.listMapFramgents.Find(f => f.Horizontal == 0 && f.vertical == 1);
+		fragmentMap high = map.listMapFragments.Find(f => f.Horizontal == 0 && f.vertical == 1);
 		Assert.Equal(2, high.Elevation);
-		fragmentMap matcher = map.listMapFramgents.Find(f => f.Horizontal == 1 && f.vertical == 1);
+		fragmentMap matcher = map.listMapFragments.Find(f => f.Horizontal == 1 && f.vertical == 1);
 		Assert.Equal(1, matcher.Elevation);
 		Assert.Equal("colormatcher", matcher.objetGame.typeObjet);
 		Assert.Equal("colormatcher1", matcher.objetGame.name);
-		Assert.Null(map.listMapFramgents.Find(f => f.Horizontal == 0 && f.vertical == 0).objetGame);
+		Assert.Null(map.listMapFragments.Find(f => f.Horizontal == 0 && f.vertical == 0).objetGame);
 	}
 
 	[Fact]

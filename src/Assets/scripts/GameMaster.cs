@@ -57,10 +57,10 @@ public class GameMaster : MonoBehaviour {
 
 		#region LoadMap Level
 
-		for (int i = 0; i < map.listMapFramgents.Count; i++) {
+		for (int i = 0; i < map.listMapFragments.Count; i++) {
 
 			Vector3 pos;
-			pos = new Vector3((float)map.listMapFramgents[i].Horizontal * (1.0f),(float)map.listMapFramgents[i].Elevation * 1.0f,(float)map.listMapFramgents[i].vertical * ( 1.0f));
+			pos = new Vector3((float)map.listMapFragments[i].Horizontal * (1.0f),(float)map.listMapFragments[i].Elevation * 1.0f,(float)map.listMapFragments[i].vertical * ( 1.0f));
 
 			UnityEngine.Object TT;
 
@@ -71,7 +71,7 @@ public class GameMaster : MonoBehaviour {
 			((GameObject)TT).transform.parent = this.transform;
 
 			ObjetsGame objectMap;
-			if((objectMap = map.listMapFramgents[i].objetGame) != null){
+			if((objectMap = map.listMapFragments[i].objetGame) != null){
 
 				CreateObject(objectMap,pos);
 
@@ -525,7 +525,7 @@ public class GameMaster : MonoBehaviour {
 
 		BigMap TiledMap = new BigMap ();
 
-		TiledMap.listMapFramgents = new List<fragmentMap> ();
+		TiledMap.listMapFragments = new List<fragmentMap> ();
 		XmlDocument xmlDoc = new XmlDocument ();
 		xmlDoc.XmlResolver = null;
 		xmlDoc.Load (ListRandomLevel [Level]);
@@ -586,7 +586,7 @@ public class GameMaster : MonoBehaviour {
 							if (elevation != 0) {
 								
 								elevation -= 1;
-								TiledMap.listMapFramgents.Add (new fragmentMap () { Elevation = elevation, Horizontal = Horizontal, vertical = vertical });
+								TiledMap.listMapFragments.Add (new fragmentMap () { Elevation = elevation, Horizontal = Horizontal, vertical = vertical });
 								
 							}
 							
@@ -618,13 +618,13 @@ public class GameMaster : MonoBehaviour {
 			piY /= 32;
 
 			
-			for(int i =0 ; i<TiledMap.listMapFramgents.Count; i++){
+			for(int i =0 ; i<TiledMap.listMapFragments.Count; i++){
 				
-				if(piX == TiledMap.listMapFramgents[i].Horizontal && piY == TiledMap.listMapFramgents[i].vertical){																												
+				if(piX == TiledMap.listMapFragments[i].Horizontal && piY == TiledMap.listMapFragments[i].vertical){																												
 					
 					
 					
-					TiledMap.listMapFramgents[i].objetGame = new ObjetsGame { id = obj.GetAttribute("id"), name = obj.GetAttribute("name"), typeObjet = obj.GetAttribute("type"), x = piX, y = piY};
+					TiledMap.listMapFragments[i].objetGame = new ObjetsGame { id = obj.GetAttribute("id"), name = obj.GetAttribute("name"), typeObjet = obj.GetAttribute("type"), x = piX, y = piY};
 				}
 				
 				

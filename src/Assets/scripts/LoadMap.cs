@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class BigMap
 {
-	public List<fragmentMap> listMapFramgents	{ get; set; }
+	public List<fragmentMap> listMapFragments	{ get; set; }
 	public string nameMap						{ get; set; }
 	public int width							{ get; set; }
 	public int height							{ get; set; }
