@@ -41,8 +41,7 @@ public class GameMaster : MonoBehaviour {
 	//List Objects
 	public List<string> ListRandomLevel = new List<string>();
 
-	public static 
-		BigMap map = new BigMap ();
+	public static BigMap map = new BigMap ();
 
 	private int Level = 0;
 
@@ -60,7 +59,7 @@ public class GameMaster : MonoBehaviour {
 		for (int i = 0; i < map.listMapFragments.Count; i++) {
 
 			Vector3 pos;
-			pos = new Vector3((float)map.listMapFragments[i].Horizontal * (1.0f),(float)map.listMapFragments[i].Elevation * 1.0f,(float)map.listMapFragments[i].vertical * ( 1.0f));
+			pos = new Vector3(map.listMapFragments[i].Horizontal, map.listMapFragments[i].Elevation, map.listMapFragments[i].vertical);
 
 			UnityEngine.Object TT;
 
