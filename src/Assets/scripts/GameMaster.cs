@@ -61,13 +61,13 @@ public class GameMaster : MonoBehaviour {
 			Vector3 pos;
 			pos = new Vector3(map.listMapFragments[i].Horizontal, map.listMapFragments[i].Elevation, map.listMapFragments[i].vertical);
 
-			UnityEngine.Object TT;
+			UnityEngine.Object tile;
 
-			TT =  UnityEngine.Object.Instantiate(tile_prefab, pos, Quaternion.identity);
-			tiles.Add ((((GameObject)TT).transform));
+			tile =  UnityEngine.Object.Instantiate(tile_prefab, pos, Quaternion.identity);
+			tiles.Add ((((GameObject)tile).transform));
 
 
-			((GameObject)TT).transform.parent = this.transform;
+			((GameObject)tile).transform.parent = this.transform;
 
 			ObjetsGame objectMap;
 			if((objectMap = map.listMapFragments[i].objetGame) != null){
@@ -89,7 +89,7 @@ public class GameMaster : MonoBehaviour {
 	void CreateObject(ObjetsGame obj,Vector3 pos){
 
 
-		UnityEngine.Object ob = new UnityEngine.Object();
+		UnityEngine.Object ob = null;
 		Player script = null;
 		switch (obj.typeObjet) {
 		case "player1":
