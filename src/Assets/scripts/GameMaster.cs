@@ -542,10 +542,10 @@ public class GameMaster : MonoBehaviour {
 
 			number = 0;
 
-			Int32.TryParse (LC.GetAttribute ("width").ToString (), out number);
+			Int32.TryParse (LC.GetAttribute ("width"), out number);
 			TiledMap.width = number;
 
-			Int32.TryParse (LC.GetAttribute ("height").ToString (), out number);
+			Int32.TryParse (LC.GetAttribute ("height"), out number);
 			TiledMap.height = number;
 		}
 
@@ -563,7 +563,7 @@ public class GameMaster : MonoBehaviour {
 			
 			
 			
-			string MapTable = (string)data.InnerText.Clone ();
+			string MapTable = data.InnerText;
 			
 			string[] jumpLine = MapTable.Split ('\n');
 			
@@ -574,7 +574,7 @@ public class GameMaster : MonoBehaviour {
 					
 					for (int j = 0; j < TiledMap.width; j++) {
 						
-						string cmPos = (string)commaPos [j].Clone ();
+						string cmPos = commaPos [j];
 						
 						if (!string.IsNullOrEmpty (cmPos)) {
 							
@@ -606,12 +606,12 @@ public class GameMaster : MonoBehaviour {
 
 		foreach(XmlElement obj in objects){
 			
-			Int32.TryParse (obj.GetAttribute("x").ToString(), out number);
+			Int32.TryParse (obj.GetAttribute("x"), out number);
 			int piX = number ;
 			piX /= 32;
 
 
-			Int32.TryParse (obj.GetAttribute("y").ToString(), out number);
+			Int32.TryParse (obj.GetAttribute("y"), out number);
 
 			int piY = number ;
 			piY /= 32;
