@@ -637,7 +637,7 @@ public class GameMaster : MonoBehaviour {
 
 	
 	//if player exit a space
-	internal void Exit(int pos_x, int pos_z, bool use_joystick){
+	internal void Exit(int pos_x, int pos_z, bool player2){
 
 		for (int i=0; i<objects.Count; i++){
 			GameObject o = objects[i];

@@ -186,7 +186,7 @@ public class Player : MonoBehaviour
 
 	}
 
-	void Interaction(bool up)
+	void Interaction(bool down)
 	{
 		// Check if a tile is in the way
 		GameObject action_tile = CheckAction();
@@ -215,9 +215,9 @@ public class Player : MonoBehaviour
 			// If they are at the same height
 			if(tile_script.position.y == pos_y)
 			{
-				if(!up)
+				if(!down)
 					tile_script.MoveUp();
-				if(up)
+				if(down)
 					tile_script.MoveDown();
 			}
 		}
