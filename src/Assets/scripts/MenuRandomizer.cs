@@ -24,14 +24,12 @@ public class MenuRandomizer : MonoBehaviour {
 			//script
 						Tile script = child.GetComponent<Tile>();
 						
-						int UOD = Random.Range (0, 50);
-						if (UOD <= 25) {
+						int upOrDown = Random.Range (0, 50);
+						if (upOrDown <= 25) {
 								script.MoveUp ();
 						} else {
 								script.MoveDown ();
 						}
-
-						script = null;
 
 						timer = 0.0f;
 				}
