@@ -5,11 +5,11 @@ public class TextController : MonoBehaviour
 {
 	
 	public bool player2;
-	private Text text0;
+	private Text text;
 	// Use this for initialization
 	void Start () 
 	{
-		text0 = gameObject.GetComponent<Text>();
+		text = gameObject.GetComponent<Text>();
 	}
 	
 	// Update is called once per frame
@@ -17,11 +17,11 @@ public class TextController : MonoBehaviour
 	{
 		if(player2)
 		{
-			text0.text = "Player 2: " + DoorCountVictory.countVictory2;
+			text.text = "Player 2: " + DoorCountVictory.countVictory2;
 		}
 		else
 		{
-			text0.text = "Player 1: " + DoorCountVictory.countVictory1;
+			text.text = "Player 1: " + DoorCountVictory.countVictory1;
 		}
 	}
 }
